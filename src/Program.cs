@@ -8,9 +8,6 @@ using System.IO.MemoryMappedFiles;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Runtime.InteropServices.WindowsRuntime;
-using Windows.System;
-using Rectangle = Windows.Foundation.Rect;
-using Size = Windows.Foundation.Size;
 using System.Threading;
 
 namespace BrivaNo
