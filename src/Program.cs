@@ -447,7 +447,7 @@ namespace BrivaNo
             vertexNormalsDescription.Stride = 3;
             mesh.VertexNormalsDescription = vertexNormalsDescription;
             file.WriteLine("normals.Count() = ");
-            file.WriteLine(mesh.VertexCount / 3);
+            file.WriteLine(normals.Count() / 3);
             // The normals buffer holds exactly one normal per vertex. If the host sends more
             // normals than vertices, the stream write goes past the buffer.
             mesh.CreateVertexNormals(24 * mesh.VertexCount);
