@@ -157,6 +157,14 @@ namespace BrivaNo
                 BinaryWriter countWriter = new BinaryWriter(meshDataVerticesCountWriter);
                 countWriter.Write(countAsBytes, 0, countAsBytes.Count());
             }
+            file.WriteLine("Writing Normals Count size ");
+            file.WriteLine(model.Meshes[0].VertexCount);
+            using (MemoryMappedViewStream meshDataNormalsCountWriter = fixedMeshDataNormalsCount.CreateViewStream())
+            {
+                byte[] countAsBytes = BitConverter.GetBytes(model.Meshes[0].VertexCount);
+                BinaryWriter countWriter = new BinaryWriter(meshDataNormalsCountWriter);
+                countWriter.Write(countAsBytes, 0, countAsBytes.Count());
+            }
             file.WriteLine("Writing Indices Count size ");
             file.WriteLine(model.Meshes[0].IndexCount);
             using (MemoryMappedViewStream meshDataIndicesCountWriter = fixedMeshDataIndicesCount.CreateViewStream())
@@ -174,6 +182,14 @@ namespace BrivaNo
                 byte[] verticesAsBytes = model.Meshes[0].GetVertexPositions().ToArray();
                 BinaryWriter verticesWriter = new BinaryWriter(meshDataVerticesWriter);
                 verticesWriter.Write(verticesAsBytes, 0, verticesAsBytes.Count());
+            }
+
+            file.WriteLine("Writing Normals");
+            using (MemoryMappedViewStream meshDataNormalsWriter = fixedMeshDataNormals.CreateViewStream())
+            {
+                byte[] normalsAsBytes = model.Meshes[0].GetVertexNormals().ToArray();
+                BinaryWriter normalsWriter = new BinaryWriter(meshDataNormalsWriter);
+                normalsWriter.Write(normalsAsBytes, 0, normalsAsBytes.Count());
             }
 
             file.WriteLine("Writing Indices");

@@ -68,16 +68,11 @@ namespace MainExe
                 if (fixedSet)
                 {
                     uint vertexCount = BitConverter.ToUInt32(Read("FixedMeshDataVerticesCount", sizeof(uint)), 0);
+                    uint normalCount = BitConverter.ToUInt32(Read("FixedMeshDataNormalsCount", sizeof(uint)), 0);
                     uint triangleCount = BitConverter.ToUInt32(Read("FixedMeshDataIndicesCount", sizeof(uint)), 0);
-                    byte[] fixedVertices = Read("FixedMeshDataVertices", sizeof(double) * 3 * (int)vertexCount);
+                    PrintTriples("v", Read("FixedMeshDataVertices", sizeof(double) * 3 * (int)vertexCount));
+                    PrintTriples("vn", Read("FixedMeshDataNormals", sizeof(double) * 3 * (int)normalCount));
                     byte[] fixedIndices = Read("FixedMeshDataIndices", sizeof(uint) * 3 * (int)triangleCount);
-                    for (int i = 0; i < fixedVertices.Length; i += 3 * sizeof(double))
-                    {
-                        Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "v {0} {1} {2}",
-                            BitConverter.ToDouble(fixedVertices, i),
-                            BitConverter.ToDouble(fixedVertices, i + sizeof(double)),
-                            BitConverter.ToDouble(fixedVertices, i + 2 * sizeof(double))));
-                    }
                     for (int i = 0; i < fixedIndices.Length; i += 3 * sizeof(uint))
                     {
                         Console.WriteLine("f {0} {1} {2}",
@@ -115,6 +110,17 @@ namespace MainExe
                 stream.Write(bytes, 0, bytes.Length);
             }
             return map;
+        }
+
+        static void PrintTriples(string kind, byte[] doubles)
+        {
+            for (int i = 0; i < doubles.Length; i += 3 * sizeof(double))
+            {
+                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3}", kind,
+                    BitConverter.ToDouble(doubles, i),
+                    BitConverter.ToDouble(doubles, i + sizeof(double)),
+                    BitConverter.ToDouble(doubles, i + 2 * sizeof(double))));
+            }
         }
 
         static byte[] Read(string name, int count)

@@ -33,10 +33,10 @@ namespace BrivaNo.Tests
         public void WeldsTheCopiedCornerAndDropsTheDegenerateTriangle()
         {
             var output = new StringWriter();
-            int exitCode = Run("v 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nv 0 0 0\nvn 0 0 1\nf 1 2 3\nf 5 3 4\nf 1 2 2\n", output);
+            int exitCode = Run("v 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nv 0 0 0\nvn 0 0 1\nvn 0 1 0\nvn 1 0 0\nvn 0 0 -1\nvn 0 -1 0\nf 1 2 3\nf 5 3 4\nf 1 2 2\n", output);
 
             Assert.Equal(0, exitCode);
-            Assert.Equal("v 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nf 1 2 3\nf 1 3 4\n", output.ToString().Replace("\r", ""));
+            Assert.Equal("v 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nvn 0 0 1\nvn 0 1 0\nvn 1 0 0\nvn 0 0 -1\nf 1 2 3\nf 1 3 4\n", output.ToString().Replace("\r", ""));
             Assert.EndsWith("Fix done.", Log());
         }
 
