@@ -96,7 +96,13 @@ namespace BrivaNo
             catch
             {
                 // A partial success is treated the same as a failure. Maps opened before the throw
-                // stay assigned and are opened again on the next attempt.
+                // are closed and opened again on the next attempt.
+                meshDataVerticesCount?.Dispose();
+                meshDataNormalsCount?.Dispose();
+                meshDataIndicesCount?.Dispose();
+                meshDataVertices?.Dispose();
+                meshDataNormals?.Dispose();
+                meshDataIndices?.Dispose();
                 return false;
             }
 
