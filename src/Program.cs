@@ -360,8 +360,8 @@ namespace BrivaNo
             StorageFile inputFile = await StorageFile.GetFileFromPathAsync(Path.Combine(@"C:\DUMP", "test.3mf"));
 
             Printing3D3MFPackage modelPackage = new Printing3D3MFPackage();
+            using (IRandomAccessStream randomInputStream = await inputFile.OpenReadAsync())
             {
-                IRandomAccessStream randomInputStream = await inputFile.OpenReadAsync();
                 return await modelPackage.LoadModelFromPackageAsync(randomInputStream);
             }
         }
