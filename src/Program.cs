@@ -260,7 +260,7 @@ namespace BrivaNo
 
             // Read vertices
             byte[] bufferVertices = new byte[sizeof(double) * meshVerticesCount * 3];
-            double[] result = new double[meshVerticesCount * 3];
+            double[] resultVertices = new double[meshVerticesCount * 3];
             file.WriteLine("Reading Vertices...");
 
             // The int cast overflows once 24 times the count exceeds Int32.MaxValue, that is at
@@ -269,12 +269,12 @@ namespace BrivaNo
 
             // Reinterprets the raw bytes as doubles in machine byte order. The host must have
             // written them in the same layout.
-            Buffer.BlockCopy(bufferVertices, 0, result, 0, sizeof(double) * (Int32)meshVerticesCount * 3);
+            Buffer.BlockCopy(bufferVertices, 0, resultVertices, 0, sizeof(double) * (Int32)meshVerticesCount * 3);
 
             // Logs every vertex as one x,y,z line.
             for (int i = 0; i < meshVerticesCount * 3; i += 3)
             {
-                file.WriteLine(result[i] + "," + result[i + 1] + "," + result[i + 2]);
+                file.WriteLine(resultVertices[i] + "," + resultVertices[i + 1] + "," + resultVertices[i + 2]);
             }
 
             // Read normals
@@ -311,7 +311,7 @@ namespace BrivaNo
 
             file.WriteLine("Creating model...");
             Printing3DModel model = new Printing3DModel();
-            await CreateData(model, result, resultNormals, resultIndices);
+            await CreateData(model, resultVertices, resultNormals, resultIndices);
 
                         file.WriteLine("Model created");
 
