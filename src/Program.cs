@@ -456,8 +456,8 @@ namespace BrivaNo
             {
                 foreach (double pos in vertices)
                 {
-                    byte[] xBytes = BitConverter.GetBytes(pos);
-                    await stream.WriteAsync(xBytes, 0, xBytes.Length);
+                    byte[] posBytes = BitConverter.GetBytes(pos);
+                    await stream.WriteAsync(posBytes, 0, posBytes.Length);
                 }
             }
         }
@@ -478,8 +478,8 @@ namespace BrivaNo
             {
                 foreach (double norm in normals)
                 {
-                    byte[] xBytes = BitConverter.GetBytes(norm);
-                    await stream.WriteAsync(xBytes, 0, xBytes.Length);
+                    byte[] normBytes = BitConverter.GetBytes(norm);
+                    await stream.WriteAsync(normBytes, 0, normBytes.Length);
                 }
             }
         }
